@@ -1,0 +1,54 @@
+using System;
+using System.Text;
+using System.Security.Cryptography;
+namespace Ring4FreedomCommon
+{
+    /// <summary>
+    /// Container for all encryption/decryption functions.
+    /// </summary>
+    public class Encryption
+    {
+        // ENCRYPTION
+        public string Encrypt(string original)
+        {
+            string PK = PrivateCode.Code;
+
+            TripleDESCryptoServiceProvider tdesProvider;
+            MD5CryptoServiceProvider hashmd5 = new MD5CryptoServiceProvider();
+            byte[] toHash = ASCIIEncoding.ASCII.GetBytes(PK);
+            byte[] hash = hashmd5.ComputeHash(toHash);
+
+            hashmd5 = null;
+
+            tdesProvider = new TripleDESCryptoServiceProvider();
+            tdesProvider.Key = hash;
+            tdesProvider.Mode = CipherMode.ECB;
+            byte[] toEncrypt = ASCIIEncoding.ASCII.GetBytes(original);
+            string encrypted = (Convert.ToBase64String(tdesProvider.CreateEncryptor().TransformFinalBlock(toEncrypt, 0, toEncrypt.Length)));
+            
+        
+            
+            return encrypted;
+        }
+
+        // DECRYPTION
+        public string Decrypt(string encrypted)
+        {
+            string PK = PrivateCode.Code;
+
+            MD5CryptoServiceProvider hashmd5;
+            TripleDESCryptoServiceProvider tdesProvider;
+            hashmd5 = new MD5CryptoServiceProvider();
+            byte[] hash = hashmd5.ComputeHash(ASCIIEncoding.ASCII.GetBytes(PK));
+            hashmd5 = null;
+            tdesProvider = new TripleDESCryptoServiceProvider();
+            tdesProvider.Key = hash;
+            tdesProvider.Mode = CipherMode.ECB;
+            byte[] toDecrypt = Convert.FromBase64String(encrypted);
+            string decrypted = (ASCIIEncoding.ASCII.GetString(tdesProvider.CreateDecryptor().TransformFinalBlock(toDecrypt, 0, toDecrypt.Length)));
+         
+           
+            return decrypted;
+        }
+    }
+}
