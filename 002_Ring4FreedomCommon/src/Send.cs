@@ -63,8 +63,8 @@ namespace Ring4FreedomCommon
             string msg = messageWrite.ToString();
             messageWrite.Close();
             messageWrite = null;
-            string mailServer = "smtp.example";     
-            int smtpPort = 25;
+            string mailServer = Environment.GetEnvironmentVariable("SMTP_SERVER") ?? "smtp.example";
+            int smtpPort = Convert.ToInt32(Environment.GetEnvironmentVariable("SMTP_PORT") ?? "25");
 
             TcpClient s = null;
             try
@@ -75,6 +75,7 @@ namespace Ring4FreedomCommon
 
                 StreamReader sr = new StreamReader(ns);
                 StreamWriter sw = new StreamWriter(ns);
+                sw.NewLine = "\r\n";
 
                 // Check for a positive response
                 int response = GetResponse(sr);
@@ -178,8 +179,8 @@ namespace Ring4FreedomCommon
             string msg = messageWrite.ToString();
             messageWrite.Close();
             messageWrite = null;
-            string mailServer = "smtp.example";
-            int smtpPort = 25;
+            string mailServer = Environment.GetEnvironmentVariable("SMTP_SERVER") ?? "smtp.example";
+            int smtpPort = Convert.ToInt32(Environment.GetEnvironmentVariable("SMTP_PORT") ?? "25");
 
             TcpClient s = null;
             try
@@ -190,6 +191,7 @@ namespace Ring4FreedomCommon
 
                 StreamReader sr = new StreamReader(ns);
                 StreamWriter sw = new StreamWriter(ns);
+                sw.NewLine = "\r\n";
 
                 // Check for a positive response
                 int response = GetResponse(sr);

@@ -1,0 +1,24 @@
+using Xunit;
+
+namespace Ring4FreedomCommon.Tests
+{
+    public class EncryptionTests
+    {
+        [Theory]
+        [InlineData("")]
+        [InlineData("hello world")]
+        [InlineData("a text longer than one block of the cipher")]
+        public void DecryptGivesBackWhatEncryptWasGiven(string text)
+        {
+            Encryption encryption = new Encryption();
+            Assert.Equal(text, encryption.Decrypt(encryption.Encrypt(text)));
+        }
+
+        [Fact]
+        public void EncryptMatchesTheSharedCipher()
+        {
+            // Triple DES, ECB, keyed by the MD5 of the private key, in Base64
+            Assert.Equal("F9uTGtTj2NEffT0iQqLe9w==", new Encryption().Encrypt("hello world"));
+        }
+    }
+}
