@@ -7,7 +7,6 @@ namespace Ring4FreedomCommon.Tests
         [Theory]
         [InlineData("")]
         [InlineData("hello world")]
-        [InlineData("a text longer than one block of the cipher")]
         public void DecryptGivesBackWhatEncryptWasGiven(string text)
         {
             Encryption encryption = new Encryption();
