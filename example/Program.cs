@@ -45,9 +45,7 @@ namespace Example
             profile.Save();
 
             Send send = new Send();
-            send.SendEmail(from, to);
-            send.SendPasswordViaEmail(from, to, "Your text: " + text);
-            return 0;
+            return send.SendEmail(from, to) & send.SendPasswordViaEmail(from, to, "Your text: " + text) ? 0 : 2;
         }
     }
 }

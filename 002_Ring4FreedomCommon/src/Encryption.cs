@@ -23,7 +23,7 @@ namespace Ring4FreedomCommon
             tdesProvider = new TripleDESCryptoServiceProvider();
             tdesProvider.Key = hash;
             tdesProvider.Mode = CipherMode.ECB;
-            byte[] toEncrypt = ASCIIEncoding.ASCII.GetBytes(original);
+            byte[] toEncrypt = Encoding.UTF8.GetBytes(original);
             string encrypted = (Convert.ToBase64String(tdesProvider.CreateEncryptor().TransformFinalBlock(toEncrypt, 0, toEncrypt.Length)));
             
         
@@ -45,7 +45,7 @@ namespace Ring4FreedomCommon
             tdesProvider.Key = hash;
             tdesProvider.Mode = CipherMode.ECB;
             byte[] toDecrypt = Convert.FromBase64String(encrypted);
-            string decrypted = (ASCIIEncoding.ASCII.GetString(tdesProvider.CreateDecryptor().TransformFinalBlock(toDecrypt, 0, toDecrypt.Length)));
+            string decrypted = (Encoding.UTF8.GetString(tdesProvider.CreateDecryptor().TransformFinalBlock(toDecrypt, 0, toDecrypt.Length)));
          
            
             return decrypted;

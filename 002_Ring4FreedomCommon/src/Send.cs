@@ -40,7 +40,7 @@ namespace Ring4FreedomCommon
             }
         }
 
-        public void SendEmail(string FromEmailAddress, string ToEmailAddress)
+        public bool SendEmail(string FromEmailAddress, string ToEmailAddress)
         {
             FromEmailAddress = StripLineBreaks(FromEmailAddress);
             ToEmailAddress = StripLineBreaks(ToEmailAddress);
@@ -146,10 +146,12 @@ namespace Ring4FreedomCommon
                 sw.Flush();
                 response = GetResponse(sr);
                 Console.WriteLine("SUCCESS:\tmail accepted for delivery!");
+                return true;
             }
             catch (Exception e)
             {
                 Console.WriteLine("ERROR: " + e.Message);
+                return false;
             }
             finally
             {
@@ -160,7 +162,7 @@ namespace Ring4FreedomCommon
             }
         }
 
-        public void SendPasswordViaEmail(string FromEmailAddress, string ToEmailAddress, string body)
+        public bool SendPasswordViaEmail(string FromEmailAddress, string ToEmailAddress, string body)
         {
             FromEmailAddress = StripLineBreaks(FromEmailAddress);
             ToEmailAddress = StripLineBreaks(ToEmailAddress);
@@ -262,10 +264,12 @@ namespace Ring4FreedomCommon
                 sw.Flush();
                 response = GetResponse(sr);
                 Console.WriteLine("SUCCESS:\tmail accepted for delivery!");
+                return true;
             }
             catch (Exception e)
             {
                 Console.WriteLine("ERROR: " + e.Message);
+                return false;
             }
             finally
             {
