@@ -18,17 +18,11 @@ namespace Ring4FreedomCommon
             byte[] toHash = ASCIIEncoding.ASCII.GetBytes(PK);
             byte[] hash = hashmd5.ComputeHash(toHash);
 
-            hashmd5 = null;
-
             tdesProvider = new TripleDESCryptoServiceProvider();
             tdesProvider.Key = hash;
             tdesProvider.Mode = CipherMode.ECB;
             byte[] toEncrypt = Encoding.UTF8.GetBytes(original);
-            string encrypted = (Convert.ToBase64String(tdesProvider.CreateEncryptor().TransformFinalBlock(toEncrypt, 0, toEncrypt.Length)));
-            
-        
-            
-            return encrypted;
+            return Convert.ToBase64String(tdesProvider.CreateEncryptor().TransformFinalBlock(toEncrypt, 0, toEncrypt.Length));
         }
 
         // DECRYPTION
@@ -40,15 +34,11 @@ namespace Ring4FreedomCommon
             TripleDESCryptoServiceProvider tdesProvider;
             hashmd5 = new MD5CryptoServiceProvider();
             byte[] hash = hashmd5.ComputeHash(ASCIIEncoding.ASCII.GetBytes(PK));
-            hashmd5 = null;
             tdesProvider = new TripleDESCryptoServiceProvider();
             tdesProvider.Key = hash;
             tdesProvider.Mode = CipherMode.ECB;
             byte[] toDecrypt = Convert.FromBase64String(encrypted);
-            string decrypted = (Encoding.UTF8.GetString(tdesProvider.CreateDecryptor().TransformFinalBlock(toDecrypt, 0, toDecrypt.Length)));
-         
-           
-            return decrypted;
+            return Encoding.UTF8.GetString(tdesProvider.CreateDecryptor().TransformFinalBlock(toDecrypt, 0, toDecrypt.Length));
         }
     }
 }
