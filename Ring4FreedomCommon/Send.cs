@@ -31,8 +31,7 @@ namespace Ring4FreedomCommon
                 }
                 while (stdIn.Peek() != -1);
                 Console.WriteLine(strRead);
-                int returnCode = Convert.ToInt32(strRead.Substring(0, 3));
-                return returnCode;
+                return Convert.ToInt32(strRead.Substring(0, 3));
             }
             catch
             {
@@ -44,8 +43,7 @@ namespace Ring4FreedomCommon
         {
             FromEmailAddress = StripLineBreaks(FromEmailAddress);
             ToEmailAddress = StripLineBreaks(ToEmailAddress);
-            DateTime NOW = System.DateTime.Now;
-            String dateFormatted = NOW.ToString("ddd, d\tMMM\tyyyy H:m:s zz00");
+            String dateFormatted = DateTime.Now.ToString("ddd, d\tMMM\tyyyy H:m:s zz00");
             StringWriter messageWrite = new StringWriter();
             messageWrite.WriteLine("Subject: Ring4Freedom - set your phone to ring");
             messageWrite.WriteLine("To: " + ToEmailAddress);
@@ -62,7 +60,6 @@ namespace Ring4FreedomCommon
             messageWrite.Flush();
             string msg = messageWrite.ToString();
             messageWrite.Close();
-            messageWrite = null;
             string mailServer = Environment.GetEnvironmentVariable("SMTP_SERVER") ?? "smtp.example";
             int smtpPort = Convert.ToInt32(Environment.GetEnvironmentVariable("SMTP_PORT") ?? "25");
 
@@ -157,8 +154,6 @@ namespace Ring4FreedomCommon
             {
                 if (s != null)
                     s.Close();
-                s = null;
-
             }
         }
 
@@ -166,8 +161,7 @@ namespace Ring4FreedomCommon
         {
             FromEmailAddress = StripLineBreaks(FromEmailAddress);
             ToEmailAddress = StripLineBreaks(ToEmailAddress);
-            DateTime NOW = System.DateTime.Now;
-            String dateFormatted = NOW.ToString("ddd, d\tMMM\tyyyy H:m:s zz00");
+            String dateFormatted = DateTime.Now.ToString("ddd, d\tMMM\tyyyy H:m:s zz00");
             StringWriter messageWrite = new StringWriter();
             messageWrite.WriteLine("Subject: Ring4Freedom - Account Information");
             messageWrite.WriteLine("To: <" + ToEmailAddress + ">");
@@ -180,7 +174,6 @@ namespace Ring4FreedomCommon
             messageWrite.Flush();
             string msg = messageWrite.ToString();
             messageWrite.Close();
-            messageWrite = null;
             string mailServer = Environment.GetEnvironmentVariable("SMTP_SERVER") ?? "smtp.example";
             int smtpPort = Convert.ToInt32(Environment.GetEnvironmentVariable("SMTP_PORT") ?? "25");
 
@@ -275,8 +268,6 @@ namespace Ring4FreedomCommon
             {
                 if (s != null)
                     s.Close();
-                s = null;
-
             }
         }
 
